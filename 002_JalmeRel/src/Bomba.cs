@@ -71,6 +71,31 @@ namespace JalmeRel
 		}
 
 		/// <summary>
+		/// Counts the fuse and detonates at cas_bombe; a kicked bomb slides one field every 0.1 s
+		/// while the next field in its direction is free.
+		/// </summary>
+		public override void Posodobi(GameTime casIgre, Svet polje)
+		{
+			float dt = (float)casIgre.ElapsedGameTime.TotalSeconds;
+			casovnik += dt;
+			if (je_brcnjena)
+			{
+				zadnji_premaknjen_cas += dt;
+				if (zadnji_premaknjen_cas >= 0.1)
+				{
+					zadnji_premaknjen_cas = 0;
+					Point naprej = poljeIgrisca.Povecuj(pozicija_polja, SmerKamorJeBilaBrcnjena);
+					if (naprej != pozicija_polja && Svet.dobiPolje(naprej) == null)
+						Svet.Premakni(pozicija_polja, naprej);
+					else
+						je_brcnjena = false;
+				}
+			}
+			if (casovnik >= cas_bombe)
+				Detoniraj(casovnik - cas_bombe);
+		}
+
+		/// <summary>
 		/// Only records the kick and its direction; no movement happens here.
 		/// </summary>
 		public void brcniBombo(Premikanje smer)

@@ -178,7 +178,7 @@ namespace JalmeRel
 		public poisciPot iskalnik;
 		/// <summary>
 		/// A death by one's own bomb takes one kill away from the owner; any other bomb credits
-		/// this player, not the bomb's owner, with a kill.
+		/// its owner with a kill.
 		/// </summary>
 		public void Smrt(Sprite eksplozija)
 		{
@@ -191,7 +191,7 @@ namespace JalmeRel
 			}
 			else
 			{
-				ubije += 1;
+				eksplozija.lastnik.ubije += 1;
 			}
 			stevilo_zivljenj--;
 		}

@@ -1,6 +1,7 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
 using System.IO;
 using System.Collections.ObjectModel;
 
@@ -66,6 +67,103 @@ namespace JalmeRel
 
         // stevilo igralcev, ki so se v igri
         public static int preostali_igralci { get; set; }
+
+        // zgradimo svet: karto iz datoteke, stene, ovire in igralce v kotih
+        public Svet()
+        {
+            matrika_igre = new byte[sirina / sirina_polja, visina / visina_polja];
+            preberiMatriko();
+            igrisce = new Sprite[stolpci_igre, vrstice_igre];
+            hevristika = new byte[stolpci_igre, vrstice_igre];
+            dodani_objekti.Clear();
+            odstranjeni_objekti.Clear();
+
+            Random rnd = new Random();
+            for (int stolpec = 0; stolpec < stolpci_igre; stolpec++)
+            {
+                for (int vrstica = 0; vrstica < vrstice_igre; vrstica++)
+                {
+                    Point polje = new Point(stolpec, vrstica);
+                    if (matrika_igre[stolpec, vrstica] == 1)
+                    {
+                        nastaviPolje(new Stena(polje, PoljeIgralec));
+                        continue;
+                    }
+                    hevristika[stolpec, vrstica] = 1;
+                    ustvariOviro(rnd, polje, PoljeIgralec);
+                }
+            }
+
+            // igralci stojijo v sredini kotnih polj znotraj roba: levo zgoraj, desno spodaj, desno zgoraj, levo spodaj
+            pozicije_igralcev.Clear();
+            barve_igralcev.Clear();
+            int levo = sirina_polja * 2 + sirina_polja / 2, desno = sirina_polja * (stolpci_igre - 1) + sirina_polja / 2;
+            int zgoraj = visina_polja * 2 + visina_polja / 2, spodaj = visina_polja * (vrstice_igre - 1) + visina_polja / 2;
+            pozicije_igralcev.Add(new Vector2(levo, zgoraj));
+            pozicije_igralcev.Add(new Vector2(desno, spodaj));
+            pozicije_igralcev.Add(new Vector2(desno, zgoraj));
+            pozicije_igralcev.Add(new Vector2(levo, spodaj));
+            barve_igralcev.Add(Color.White);
+            barve_igralcev.Add(Color.Red);
+            barve_igralcev.Add(Color.LightBlue);
+            barve_igralcev.Add(Color.Yellow);
+
+            vsi_igralci = vsiIgralci();
+            for (int i = 0; i < vsi_igralci.Count; i++)
+            {
+                vsi_igralci[i].inicializirajIgralca(i);
+                if (vsi_igralci[i].jePameten)
+                {
+                    vsi_igralci[i].upravlanjeZLogiko = new FSM(vsi_igralci, i);
+                    vsi_igralci[i].upravlanjeZLogiko.nastaviMatriko(igrisce);
+                }
+            }
+            preostali_igralci = vsi_igralci.Count;
+            info = "";
+        }
+
+        // narisemo travo, vse objekte igrisca in igralce, ki so se v igri
+        public void Draw(GameTime cas_igre, SpriteBatch sprite_batch)
+        {
+            for (int stolpec = 0; stolpec < stolpci_igre; stolpec++)
+                for (int vrstica = 0; vrstica < vrstice_igre; vrstica++)
+                    sprite_batch.Draw(trava1, pravokotnikIzPozicijePolja(new Point(stolpec, vrstica)), Color.White);
+
+            for (int stolpec = 0; stolpec < stolpci_igre; stolpec++)
+                for (int vrstica = 0; vrstica < vrstice_igre; vrstica++)
+                    if (igrisce[stolpec, vrstica] != null)
+                        igrisce[stolpec, vrstica].Narisi(sprite_batch, cas_igre);
+
+            // igralec brez zivljenj, ki je ze odstet od preostalih, se ne rise vec
+            foreach (Igralec igralec in vsi_igralci)
+                if (!(igralec.igralec_mrtev && igralec.stevilo_zivljenj <= 0 && igralec.igralec_umrl_pretecen_cas > 1000))
+                    igralec.Narisi(sprite_batch, cas_igre);
+        }
+
+        // zivi igralci za tipkovnico se premaknejo po pritisnjenih tipkah
+        public void krmiliVhodneNaprave(Tipkovnica vhod)
+        {
+            foreach (Igralec igralec in vsi_igralci)
+                if (!igralec.jePameten && !igralec.igralec_mrtev)
+                    igralec.Premakni(igralec.PreveriPremikanje(vhod), vsi_igralci);
+        }
+
+        // posodobimo polja, racunalniski igralci razmislijo, nove objekte postavimo na igrisce; F2 zamenja karto
+        public void Update(GameTime cas_igre, KeyboardState tipkovnica, KeyboardState prejsnja_tipkovnica)
+        {
+            posodobiPolja(cas_igre);
+            foreach (Igralec igralec in vsi_igralci)
+                if (igralec.jePameten && !igralec.igralec_mrtev)
+                    igralec.upravlanjeZLogiko.Razmisljam();
+
+            foreach (Sprite objekt in dodani_objekti)
+                nastaviPolje(objekt);
+            dodani_objekti.Clear();
+            odstranjeni_objekti.Clear();
+
+            if (tipkovnica.IsKeyDown(Keys.F2) && prejsnja_tipkovnica.IsKeyUp(Keys.F2))
+                zamenjajSvet();
+        }
 
         // zamenjamo karto igre z naslednjo po vrsti in koncamo trenutno igro
         public void zamenjajSvet()

@@ -23,6 +23,24 @@ public static class Mixer
     private static float[] _mix = Array.Empty<float>();
 
     /// <summary>
+    /// Opens the default output device once, stereo float32 fed by Callback, and starts it.
+    /// Without a sound card SDL_AUDIODRIVER=dummy or disk serves.
+    /// </summary>
+    public static unsafe void Open()
+    {
+        if (_dev != 0) return;
+        var want = new Sdl.AudioSpec
+        {
+            freq = _rate, format = Sdl.AUDIO_F32SYS, channels = 2, samples = 1024,
+            callback = (IntPtr)(delegate* unmanaged<IntPtr, byte*, int, void>)&Callback,
+        };
+        _dev = Sdl.SDL_OpenAudioDevice(IntPtr.Zero, 0, ref want, out var got, 0);
+        if (_dev == 0) { Pc.Log("audio: " + Sdl.GetError()); return; }
+        _rate = got.freq;
+        Sdl.SDL_PauseAudioDevice(_dev, 0);
+    }
+
+    /// <summary>
     /// Adding an instance already in the list does nothing.
     /// </summary>
     internal static void Add(SoundEffectInstance i) { lock (_lock) if (!_voices.Contains(i)) _voices.Add(i); }

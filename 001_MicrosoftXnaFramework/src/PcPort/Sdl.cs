@@ -190,7 +190,7 @@ public static class Sdl
     /// Points to SDL's array of n bytes indexed by scancode, where nonzero means held. SDL
     /// refreshes it as events are pumped.
     /// </summary>
-    [DllImport(L, CallingConvention = CallingConvention.Cdecl)] public static extern IntPtr SDL_GetKeyboardState(out int n);
+    [DllImport(L, CallingConvention = CallingConvention.Cdecl)] public static extern unsafe byte* SDL_GetKeyboardState(out int n);
     [DllImport(L, CallingConvention = CallingConvention.Cdecl)] public static extern uint SDL_GetMouseState(out int x, out int y);
 
     // ---- scancodes ----
@@ -203,6 +203,23 @@ public static class Sdl
         public const int A = 4, Z = 29, N1 = 30, N0 = 39, RETURN = 40, ESCAPE = 41, BACKSPACE = 42, TAB = 43, SPACE = 44,
                          F1 = 58, F12 = 69, RIGHT = 79, LEFT = 80, DOWN = 81, UP = 82,
                          LCTRL = 224, LSHIFT = 225, LALT = 226, RCTRL = 228, RSHIFT = 229, RALT = 230;
+    }
+    /// <summary>
+    /// The scancodes input code names, taken from Sc; SDL_Scancode is the same set under SDL's own name.
+    /// </summary>
+    public class SDL_Scancode
+    {
+        public const int A = Sc.A, D = Sc.A + 3, S = Sc.A + 18, W = Sc.A + 22, Return = Sc.RETURN, Escape = Sc.ESCAPE,
+                         Backspace = Sc.BACKSPACE, Space = Sc.SPACE, Right = Sc.RIGHT, Left = Sc.LEFT, Down = Sc.DOWN,
+                         Up = Sc.UP, LeftAlt = Sc.LALT, RightAlt = Sc.RALT;
+    }
+    public sealed class Scancode : SDL_Scancode { }
+    /// <summary>
+    /// The event type numbers above under SDL's own names.
+    /// </summary>
+    public static class SDL_EventType
+    {
+        public const uint KeyDown = KEYDOWN, MouseButtonDown = MOUSEBUTTONDOWN;
     }
 
     /// <summary>
