@@ -9,7 +9,7 @@ namespace JalmeRel
 	/// Menu state; each submenu method rebuilds the item arrays, so the selection resets to zero
 	/// except in the settings menu.
 	/// </summary>
-	public class Meni :Igra1
+	public class Meni
 	{
 		int stevilo_elementov = 0;
 		int meni_element_stevec = 0;
