@@ -21,10 +21,14 @@ namespace JalmeRel
 				}
 				if (korak == Premikanje.Eksplozija) continue;
 				smer_risanja = korak;
-				// preveriTrke tudi na mestu pobere darilo in opazi, da je igralec sel z bombe
-				if (preveriTrke() || korak == Premikanje.Miruje) continue;
 				float dx = korak == Premikanje.Levo ? -hitrost_igralca : korak == Premikanje.Desno ? hitrost_igralca : 0;
 				float dy = korak == Premikanje.Gor ? -hitrost_igralca : korak == Premikanje.Dol ? hitrost_igralca : 0;
+				// pravokotno na smer se igralec pomakne proti sredini svojega polja, da lahko zavije v hodnik
+				Vector2 do_sredine = Svet.pravokotnikIzPozicijePolja(pozicija_polja).Center.ToVector2() - sredisce_igralca;
+				povecujSrediscnoPozicijo(dy != 0 ? MathHelper.Clamp(do_sredine.X, -hitrost_igralca, hitrost_igralca) : 0,
+					dx != 0 ? MathHelper.Clamp(do_sredine.Y, -hitrost_igralca, hitrost_igralca) : 0);
+				// preveriTrke tudi na mestu pobere darilo in opazi, da je igralec sel z bombe
+				if (preveriTrke() || korak == Premikanje.Miruje) continue;
 				nastaviSrediscnoPozicijo(MathHelper.Clamp(sredisce_igralca.X + dx, igralec_minX_pozicija, igralec_stolpci_igre_pozicija),
 					MathHelper.Clamp(sredisce_igralca.Y + dy, igralec_minY_pozicija, igralec_vrstice_igre_pozicija));
 			}

@@ -53,6 +53,12 @@ public class WorldTests(GameFixture fx)
         Assert.Equal(new Point(1, 1), ana.pozicija_polja);
         Assert.Equal(94, ana.sredisce_igralca.X);
 
+        // a player off the corridor's line slides onto it and turns into it
+        ana.nastaviSrediscnoPozicijo(112, 100);
+        Steps(svet, 4, Keys.Down);
+        Assert.Equal(new Vector2(100, 124), ana.sredisce_igralca);
+        ana.nastaviSrediscnoPozicijo(100, 100);
+
         Svet.nastaviPolje(new Ovira(new Point(2, 1), Svet.PoljeIgralec, 0));
         Steps(svet, 5, Keys.Right);
         Assert.Equal(new Point(1, 1), ana.pozicija_polja);
