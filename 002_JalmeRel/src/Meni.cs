@@ -327,7 +327,7 @@ namespace JalmeRel
 			else if (dobiIzbranoIme() == "Multiplayer")
 			{
 			}
-			else if (dobiIzbranoIme() == "Statistics" || odprt_meni == "submenuStatistics")
+			else if (dobiIzbranoIme() == "Statistics" || dobiIzbranoIme() == "Statistika" || odprt_meni == "submenuStatistics")
 			{
 				KeyboardState tipkovnica = Keyboard.GetState();
 

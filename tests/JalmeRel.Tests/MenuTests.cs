@@ -97,9 +97,13 @@ public class MenuTests(GameFixture fx)
         Assert.Equal(Igra1.GameState.Igra, Igra1.gameState);
 
         meni.podmeniPavza(); Select(2);
+        Igra1.gameState = Igra1.GameState.Meni;
         fx.Game.switchPodmeniPavza();
+        fx.Frame("Draw");
         Assert.Equal("Statistics", meni.aktiviran_element);
-        meni.aktiviran_element = null;
+        Select(0);
+        fx.Frame("Draw");
+        Assert.Null(meni.aktiviran_element);
 
         Igra1.konec_igre = false;
         Select(1);
