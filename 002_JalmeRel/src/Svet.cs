@@ -3,6 +3,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using System.IO;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 namespace JalmeRel
@@ -152,6 +153,25 @@ namespace JalmeRel
         public void Update(GameTime cas_igre, KeyboardState tipkovnica, KeyboardState prejsnja_tipkovnica)
         {
             posodobiPolja(cas_igre);
+
+            // prazna polja, ki jih bo dosegla bomba ali jih zajema goreca eksplozija, dobijo hevristiko 100, ostala prazna 1;
+            // racunalniski igralec na takem polju pazi in se umakne
+            HashSet<Point> nevarna_polja = new HashSet<Point>();
+            foreach (Sprite objekt in igrisce)
+            {
+                Eksplozija ogenj = objekt as Eksplozija ?? (objekt is Bomba ? new Eksplozija(objekt.pozicija_polja, vsi_igralci, objekt.lastnik, true) : null);
+                if (ogenj != null)
+                    foreach (poljeIgrisca polje in ogenj.Collisions)
+                        nevarna_polja.Add(polje.Pozicija);
+            }
+            for (int stolpec = 0; stolpec < stolpci_igre; stolpec++)
+                for (int vrstica = 0; vrstica < vrstice_igre; vrstica++)
+                    if (igrisce[stolpec, vrstica] == null)
+                        hevristikaSpremeni((byte)(nevarna_polja.Contains(new Point(stolpec, vrstica)) ? 100 : 1), stolpec, vrstica);
+            foreach (Igralec igralec in vsi_igralci)
+                if (igralec.jePameten)
+                    igralec.pazi = nevarna_polja.Contains(igralec.pozicija_polja);
+
             foreach (Igralec igralec in vsi_igralci)
                 if (igralec.jePameten && !igralec.igralec_mrtev)
                     igralec.upravlanjeZLogiko.Razmisljam();

@@ -150,4 +150,30 @@ public class BombTests(GameFixture fx)
         Assert.Equal((1, 1), GameFixture.StatsFile());
         new Statistika().ponastaviStatistiko();
     }
+
+    [Fact]
+    public void AComputerPlayerLeavesTheBlastOfItsOwnBombAndTheFieldIsSafeAgainOnceItIsOut()
+    {
+        var svet = fx.Match(computer: true);
+        var bor = Svet.vsi_igralci[1];
+        Point cell = bor.pozicija_polja;
+        bor.Premakni([Premikanje.postaviBombo], Svet.vsi_igralci);
+        Assert.IsType<Bomba>(Svet.dobiPolje(cell));
+        var blast = new Eksplozija(cell, Svet.vsi_igralci, bor, true).Collisions.Select(c => c.Pozicija).ToHashSet();
+
+        Igra1.gameState = Igra1.GameState.Igra;
+        for (int frame = 0; frame < 180; frame++)
+        {
+            fx.Frame("Update");
+            fx.Frame("Draw");
+            if (frame == 148) Assert.DoesNotContain(bor.pozicija_polja, blast);
+        }
+        Igra1.gameState = Igra1.GameState.Meni;
+        Assert.Null(Svet.dobiPolje(cell));
+        Assert.False(bor.igralec_mrtev);
+        Assert.Equal(3, bor.stevilo_zivljenj);
+        for (int x = 0; x < Svet.stolpci_igre; x++)
+            for (int y = 0; y < Svet.vrstice_igre; y++)
+                if (Svet.dobiPolje(new Point(x, y)) == null) Assert.Equal(1, svet.hevristikaDobi(x, y));
+    }
 }
