@@ -210,10 +210,10 @@ namespace JalmeRel
                 //da ne napadaš igralca, ki je mrtev
                 if (Svet.preostali_igralci != 1)
                 {
-                    // A rival that is dead with no lives left is swapped for the last rival in the
-                    // list, which may itself be dead.
+                    // A rival that is dead with no lives left is swapped for the last living rival
+                    // in the list.
                     if (inp.igralec_mrtev && inp.stevilo_zivljenj == 0)
-                        inp = iscem[iscem.Count - 1];
+                        inp = iscem.FindLast(n => !(n.igralec_mrtev && n.stevilo_zivljenj == 0)) ?? inp;
                 }
 
                 lastnik.vozlisca_napadanja = lastnik.iskalnik.isciPotAStar((byte)lastnik.pozicija_polja.X, (byte)lastnik.pozicija_polja.Y, (byte)inp.pozicija_polja.X, (byte)inp.pozicija_polja.Y);

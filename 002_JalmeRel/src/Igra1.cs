@@ -41,6 +41,7 @@ namespace JalmeRel
         bool meni_gor = false;
         bool meni_dol = false;
         bool meni_enter = false;
+        bool tipka_f1 = false;
 
         /// <summary>
         /// Menu fade starts nearly transparent and rises 10 alpha units per second; from 10 it
@@ -104,7 +105,7 @@ namespace JalmeRel
         /// </summary>
         protected override void Initialize()
         {
-            SpriteFont pisava = Content.Load<SpriteFont>("Pisav//crke");
+            SpriteFont pisava = Content.Load<SpriteFont>("Pisave//crke");
             SpriteFont pisava1 = Content.Load<SpriteFont>("Pisave//crke");
 	        pisava_sporocila =  Content.Load<SpriteFont>("Pisave//ElementiMenija");
             
@@ -165,10 +166,15 @@ namespace JalmeRel
         {
             KeyboardState stateKey = Keyboard.GetState();
 
-            if (stateKey.IsKeyDown(Keys.F1))
+            if (stateKey.IsKeyDown(Keys.F1) && tipka_f1)
             {
-                // Toggles on every frame F1 is held, since this key has no edge-trigger flag.
+                // Toggles once per press; tipka_f1 is set again only when F1 is released.
                 graphics.ToggleFullScreen();
+                tipka_f1 = false;
+            }
+            else if (stateKey.IsKeyUp(Keys.F1))
+            {
+                tipka_f1 = true;
             }
 
 
@@ -294,6 +300,8 @@ namespace JalmeRel
                         // main menu.
                         konec_igre = true;
                         gameState = GameState.Meni;
+                        meni.glavniMeni();
+                        meni.nastaviOdprtMeni("mainMenu");
                         odprt_meni = "mainMenu";
                     }
                     // Saved only while unpaused, so after a pause the previous state is still the

@@ -678,7 +678,9 @@ namespace JalmeRel
 				}
 				else
 				{
-					Svet.preostali_igralci--;
+					// Counted out once; later frames of the dead player leave the count alone.
+					if (!izlocen) Svet.preostali_igralci--;
+					izlocen = true;
 					return;
 				}
 			}
@@ -702,6 +704,7 @@ namespace JalmeRel
 		}
 
 		public bool dj_mi_celado_pa_pistolo = false;
+		private bool izlocen = false;
 		private void narisiAnimacijo(SpriteBatch sprite_batch, Texture2D spriteSheet, animacijaIgralca animacija, GameTime casIgre)
 		{
 			animacija.preteceno += casIgre.ElapsedGameTime.TotalSeconds;

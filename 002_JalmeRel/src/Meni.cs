@@ -296,7 +296,7 @@ namespace JalmeRel
 			}
 			else if (trenutnaVelikost > 0.3f && trendGibanja != "+")
 			{
-				if (trenutnaVelikost - 0.3f <= 0.3f)
+				if (trenutnaVelikost - 0.003f <= 0.3f)
 				{
 					trendGibanja = "+";
 				}

@@ -125,8 +125,8 @@ namespace JalmeRel
         public Point Oce;
         public bool nezasedeno;
         public bool lahkoSekaKote;
-        public byte CenaG;
-        public byte CenaH;
+        public int CenaG;
+        public int CenaH;
 
         public Vozlisce() : this(true, true) { }
         public Vozlisce(bool lahko, bool seka)
@@ -141,7 +141,7 @@ namespace JalmeRel
         }
 
         // skupna cena vozlisca
-        public byte Cena { get { return (byte)(CenaG + CenaH); } }
+        public int Cena { get { return CenaG + CenaH; } }
 
     }
 
@@ -171,10 +171,12 @@ namespace JalmeRel
         public List<Vozlisce> isciPotAStar(byte zX, byte zY, byte kX, byte kY)
         {
             
-            // Clearing both lists lets one instance be reused for several searches, but costs and
-            // parents left in Vozlisca from earlier searches are not reset.
+            // Clearing both lists and the start's parent and cost lets one instance be reused for
+            // several searches; every other node gets its parent and costs anew when it is opened.
             seznamOdprtih.Clear();
             seznamZaprtih.Clear();
+            Vozlisca[zX, zY].Oce = new Point(-1, -1);
+            Vozlisca[zX, zY].CenaG = 0;
 
             List<Point> soseda;
 
@@ -206,8 +208,6 @@ namespace JalmeRel
                     byte novi_stroski_pot = 8;
                     if (zadnjo.X != soseda[i].X && zadnjo.Y != soseda[i].Y)
                         novi_stroski_pot = 14;
-                    // G costs are compared as ints here but stored as bytes by nastaviCeno, so
-                    // stored values wrap above 255.
                     if (Vozlisca[soseda[i].X, soseda[i].Y].CenaG > Vozlisca[zadnjo.X, zadnjo.Y].CenaG + novi_stroski_pot)
                     {
                         Vozlisca[soseda[i].X, soseda[i].Y].Oce = zadnjo;
@@ -304,10 +304,10 @@ namespace JalmeRel
 
             // Straight steps cost 8 and diagonals 14, e.g. three straight steps from the start
             // give G = 24.
-            Vozlisca[cX, cY].CenaG = (byte)(strošek + Vozlisca[zX, zY].CenaG);
+            Vozlisca[cX, cY].CenaG = strošek + Vozlisca[zX, zY].CenaG;
 
             // manhattanska razdalja do cilja, pomnozena z 10
-            Vozlisca[cX, cY].CenaH = (byte)((Math.Abs(cX - kX) + Math.Abs(cY - kY)) * 10);
+            Vozlisca[cX, cY].CenaH = (Math.Abs(cX - kX) + Math.Abs(cY - kY)) * 10;
         }
 
     }

@@ -142,10 +142,13 @@ public class BombTests(GameFixture fx)
             AfterDeath();
             Assert.Equal(1, Svet.preostali_igralci);
 
+            // the first match was paused and resumed; its end still shows the main menu
+            if (loser == 1) { Igra1.meni.podmeniPavza(); fx.Game.switchPodmeniPavza(); }
             Igra1.gameState = Igra1.GameState.Igra;
             fx.Frame("Update");
             Assert.Equal(Igra1.GameState.Meni, Igra1.gameState);
             Assert.True(Igra1.konec_igre);
+            Assert.Equal("Local game", Igra1.meni.dobiIzbranoIme());
         }
         Assert.Equal((1, 1), GameFixture.StatsFile());
         new Statistika().ponastaviStatistiko();

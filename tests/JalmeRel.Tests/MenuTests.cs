@@ -1,3 +1,6 @@
+using System.Reflection;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 namespace JalmeRel.Tests;
@@ -19,6 +22,24 @@ public class MenuTests(GameFixture fx)
         Assert.NotNull(Igra1.svet?.font ?? (object)Igra1.pisava_sporocila);
         meni.glavniMeni();
         Assert.Equal("Local game", meni.dobiIzbranoIme());
+    }
+
+    [Fact]
+    public void HoldingF1TogglesFullScreenOncePerPress()
+    {
+        var keys = (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static)!.GetValue(null)!;
+        var graphics = (GraphicsDeviceManager)fx.Game.Services.GetService(typeof(IGraphicsDeviceManager));
+        bool windowed = graphics.IsFullScreen;
+        fx.Frame("Update");
+        keys.Add(Keys.F1);
+        fx.Frame("Update"); fx.Frame("Update");
+        Assert.NotEqual(windowed, graphics.IsFullScreen);
+        keys.Remove(Keys.F1);
+        fx.Frame("Update");
+        keys.Add(Keys.F1);
+        fx.Frame("Update");
+        keys.Remove(Keys.F1);
+        Assert.Equal(windowed, graphics.IsFullScreen);
     }
 
     [Fact]

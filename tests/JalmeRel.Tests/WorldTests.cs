@@ -108,6 +108,20 @@ public class WorldTests(GameFixture fx)
     }
 
     [Fact]
+    public void ThePathSearchFindsTheShortestWayOnALongFieldAndStartsAgainFromACellOnIt()
+    {
+        var grid = new Vozlisce[60, 5];
+        for (int x = 0; x < 60; x++)
+            for (int y = 0; y < 5; y++) grid[x, y] = new Vozlisce(true, false);
+        var search = new poisciPot(grid);
+        Assert.Equal(59, search.isciPotAStar(0, 2, 59, 2).Count);
+
+        var again = search.isciPotAStar(30, 2, 59, 2);
+        Assert.Equal(29, again.Count);
+        Assert.Equal(new Point(30, 2), again[0].Oce);
+    }
+
+    [Fact]
     public void AFreshLayoutKeyPressSwitchesToTheNextLayoutAndEndsTheMatch()
     {
         var svet = fx.Match();

@@ -192,8 +192,10 @@ public static class PcInput
         _frame = frame;
         var cfg = Pc.Config;
 
+        // If InRace throws, this frame is treated as outside a race.
+        bool inRace = false; try { inRace = Pc.InRace(); } catch { }
         // The stick steers only in a race; elsewhere it moves the menu pointer.
-        float x = Pc.InRace() ? Axis(Sdl.Axis.LeftX) : 0f;
+        float x = inRace ? Axis(Sdl.Axis.LeftX) : 0f;
         if (cfg.TiltMode)
         {
             float tilt = Axis(Sdl.Axis.RightX); // gravity axis stands in for the accelerometer
@@ -237,8 +239,6 @@ public static class PcInput
         _accel = new Vector3(MathF.Max(z, 0.5f), g, 0);
 
         var list = new List<TouchLocation>();
-        // If InRace throws, this frame is treated as outside a race.
-        bool inRace = false; try { inRace = Pc.InRace(); } catch { }
         MenuPointer(list, inRace);
         // In a race, a held Escape key counts as Start.
         bool start = Btn(Sdl.Button.Start) || (inRace && KeyHeld((int)Scancode.Escape));
