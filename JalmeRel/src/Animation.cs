@@ -103,9 +103,9 @@ namespace JalmeRel
         /// <summary>
         /// metoda kreira animacijo ovire(če izberemo in začnemo igro) in vsako ovira dobi svoj položaj kot je določeno v zemljevdu
         /// </summary>
-        public static animacijaOvire animiranaOvira(int pokoncni_pomik, int slicice, Vector2 startPozicija,int ra)
+        public static animacijaOvire animiranaOvira(int pokoncni_pomik, int slicice, Vector2 startPozicija,int tip_ovire)
         {
-            return new animacijaOvire(pokoncni_pomik, slicice, startPozicija,ra);
+            return new animacijaOvire(pokoncni_pomik, slicice, startPozicija,tip_ovire);
         }
 		/// <summary>
 		/// Steps right by one frame width plus the gap, e.g. 40 + 1 moves x from 0 to 41; after the
@@ -173,11 +173,11 @@ namespace JalmeRel
 	public class animacijaOvire : animiranSprite
 	{
 		/// <summary>
-		/// Only ra picks the row; the passed offset and start position are ignored and the offset
-		/// is fixed at 1.
+		/// Only tip_ovire picks the row; the passed offset and start position are ignored and the
+		/// offset is fixed at 1.
 		/// </summary>
-		public animacijaOvire(int pokoncni_pomik, int slicice, Vector2 startPozicija, int ra)
-			: base(1, slicice, new Vector2(0, ra * 40))
+		public animacijaOvire(int pokoncni_pomik, int slicice, Vector2 startPozicija, int tip_ovire)
+			: base(1, slicice, new Vector2(0, tip_ovire * 40))
 		{
 		}
 

@@ -176,10 +176,10 @@ namespace JalmeRel
                             // than 256 rows and columns.
                             RazvejiInOmeji rio = new RazvejiInOmeji((byte)lastnik.pozicija_polja.X, (byte)lastnik.pozicija_polja.Y);
                             rio.polje = polje; //nastaviti polje
-                            Premikanje pot = rio.RAZVEJI_IN_OMEJI(new Vozlisce2((byte)lastnik.pozicija_polja.X, (byte)lastnik.pozicija_polja.Y));
-                            Collection<Premikanje> sm = new Collection<Premikanje>();
-                            sm.Add(pot);
-                            lastnik.Premakni(sm, Svet.vsi_igralci);
+                            Premikanje smer = rio.RAZVEJI_IN_OMEJI(new Vozlisce2((byte)lastnik.pozicija_polja.X, (byte)lastnik.pozicija_polja.Y));
+                            Collection<Premikanje> smeri = new Collection<Premikanje>();
+                            smeri.Add(smer);
+                            lastnik.Premakni(smeri, Svet.vsi_igralci);
                         }
                     }
 
@@ -203,7 +203,7 @@ namespace JalmeRel
             }
             else return true;
         }
-        public void Isci(Igralec inp)
+        public void Isci(Igralec nasprotnik)
         {
             try
             {
@@ -212,11 +212,11 @@ namespace JalmeRel
                 {
                     // A rival that is dead with no lives left is swapped for the last living rival
                     // in the list.
-                    if (inp.igralec_mrtev && inp.stevilo_zivljenj == 0)
-                        inp = iscem.FindLast(n => !(n.igralec_mrtev && n.stevilo_zivljenj == 0)) ?? inp;
+                    if (nasprotnik.igralec_mrtev && nasprotnik.stevilo_zivljenj == 0)
+                        nasprotnik = iscem.FindLast(n => !(n.igralec_mrtev && n.stevilo_zivljenj == 0)) ?? nasprotnik;
                 }
 
-                lastnik.vozlisca_napadanja = lastnik.iskalnik.isciPotAStar((byte)lastnik.pozicija_polja.X, (byte)lastnik.pozicija_polja.Y, (byte)inp.pozicija_polja.X, (byte)inp.pozicija_polja.Y);
+                lastnik.vozlisca_napadanja = lastnik.iskalnik.isciPotAStar((byte)lastnik.pozicija_polja.X, (byte)lastnik.pozicija_polja.Y, (byte)nasprotnik.pozicija_polja.X, (byte)nasprotnik.pozicija_polja.Y);
                 // Cleared after each search, so Napadaj can switch targets only after spremenim is
                 // set again elsewhere.
                 spremenim = false;

@@ -65,11 +65,11 @@ namespace JalmeRel
         string odprt_meni;
         bool pavza_ze_odprta;
 
+        public static int stevec_map = 2;
         /// <summary>
         /// Set to true whenever a match ends so the next Draw in the Igra state builds a fresh
         /// Svet.
         /// </summary>
-        public static int stevec_map = 2;
         public static bool konec_igre = true;
 
         public enum GameState { Igra, Meni };

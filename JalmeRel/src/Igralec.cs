@@ -458,9 +458,9 @@ namespace JalmeRel
 			// Every player reads the same keyboard state at index 0, since all share one keyboard;
 			// only the bomb check reads the player's own slot.
 			KeyboardState tipkovnica = vhod.trenutno_stanje_tipkovnice[VnesiIndex];
-			bool ima_nov_izziv = false;
-			if (vhod.trenutno_stanje_tipkovnice[Index].IsKeyDown(konfiguracija[Index].Bomba)) ima_nov_izziv = true;
-			if (ima_nov_izziv)
+			bool pritisnjena_bomba = false;
+			if (vhod.trenutno_stanje_tipkovnice[Index].IsKeyDown(konfiguracija[Index].Bomba)) pritisnjena_bomba = true;
+			if (pritisnjena_bomba)
 			{
 				smerRisanja.Add(Premikanje.postaviBombo);
 			}
@@ -482,7 +482,7 @@ namespace JalmeRel
 			}
 			// Holding the bomb key overrides any arrow key, so the player drops a bomb instead of
 			// moving this frame.
-			if (ima_nov_izziv && tipkovnica.IsKeyDown(konfiguracija[Index].Bomba)) smer = Premikanje.postaviBombo;
+			if (pritisnjena_bomba && tipkovnica.IsKeyDown(konfiguracija[Index].Bomba)) smer = Premikanje.postaviBombo;
 			smerRisanja.Add(smer);
 			return smerRisanja;
 		}
@@ -594,10 +594,10 @@ namespace JalmeRel
 				preveriBrcanje(bomba, smer);
 				return false;
 			}
-			PowerUp uporabiCar = element as PowerUp;
-			if (uporabiCar != null)
+			PowerUp darilo = element as PowerUp;
+			if (darilo != null)
 			{
-				if(lahko_uporabi_PowerUp) uporabiPowerUp(uporabiCar);
+				if(lahko_uporabi_PowerUp) uporabiPowerUp(darilo);
 				return false;
 			}
 			return pravokIgralca.Intersects(element.pravok_elementa);

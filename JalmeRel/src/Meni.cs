@@ -159,29 +159,29 @@ namespace JalmeRel
 				dodajElementMenija("Camera status:      not found (mono.xna not yet implemented)", new Vector2(60, 400));
 
 			// napadalno true is shown as easy, false as hard.
-			string tempDifficulty = napadalno == false ? "hard" : "easy";
-			dodajElementMenija("difficulty:          " + tempDifficulty, new Vector2(60, 440));
+			string prikazana_vrednost = napadalno == false ? "hard" : "easy";
+			dodajElementMenija("difficulty:          " + prikazana_vrednost, new Vector2(60, 440));
 
-			tempDifficulty = Convert.ToString(stNasprotnikov);
-			dodajElementMenija("Number of opponets:   " + tempDifficulty, new Vector2(60, 480));
+			prikazana_vrednost = Convert.ToString(stNasprotnikov);
+			dodajElementMenija("Number of opponets:   " + prikazana_vrednost, new Vector2(60, 480));
 					
 
 			// Opponent rows appear only up to stNasprotnikov, so the index of "Back to main menu"
 			// moves with the opponent count.
 			if (stNasprotnikov >= 1)
 			{
-				tempDifficulty = igralec2_UI == false ? "local gamer" : "computer";
-				dodajElementMenija("Player 1:               " + tempDifficulty, new Vector2(60, 530));
+				prikazana_vrednost = igralec2_UI == false ? "local gamer" : "computer";
+				dodajElementMenija("Player 1:               " + prikazana_vrednost, new Vector2(60, 530));
 			}
 			if (stNasprotnikov >= 2)
 			{
-				tempDifficulty = igralec3_UI == false ? "local gamer" : "computer";
-				dodajElementMenija("Player 2:              " + tempDifficulty, new Vector2(60, 560));
+				prikazana_vrednost = igralec3_UI == false ? "local gamer" : "computer";
+				dodajElementMenija("Player 2:              " + prikazana_vrednost, new Vector2(60, 560));
 			}
 			if (stNasprotnikov >= 3)
 			{
-				tempDifficulty = igralec4_UI == false ? "local gamer" : "computer";
-				dodajElementMenija("Player 3               " + tempDifficulty, new Vector2(60, 590));
+				prikazana_vrednost = igralec4_UI == false ? "local gamer" : "computer";
+				dodajElementMenija("Player 3               " + prikazana_vrednost, new Vector2(60, 590));
 			}
 			
 			dodajElementMenija("Back to main menu", new Vector2(60, 660));

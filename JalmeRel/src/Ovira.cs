@@ -9,7 +9,7 @@ namespace JalmeRel
     /// </summary>
     public class Ovira : Sprite
     {
-        private static System.Random rrr = new Random();
+        private static System.Random nakljucje = new Random();
         private readonly PowerUp powerUp;
         public PowerUp Nadgradi
         {
@@ -19,7 +19,7 @@ namespace JalmeRel
         /// The power-up is rolled once at construction, so what a block hides is fixed from map
         /// creation.
         /// </summary>
-        public Ovira(Point pozicija_polja, Igralec lastnik,int a) : base(pozicija_polja, lastnik,(animiranSprite)Animacija.animiranaOvira(0,0,Vector2.Zero,a), 0.3f)
+        public Ovira(Point pozicija_polja, Igralec lastnik,int tip_ovire) : base(pozicija_polja, lastnik,(animiranSprite)Animacija.animiranaOvira(0,0,Vector2.Zero,tip_ovire), 0.3f)
         {
             this.powerUp = ustvariPowerUp(pozicija_polja, lastnik);
         }
@@ -32,7 +32,7 @@ namespace JalmeRel
         {
             // Drawn from 1 to 99999; about 10% bomb, 8% fire, 9% life, 9% speed, 5% kick and 3%
             // super bomb, roughly 56% nothing. Gap values such as exactly 30000 give nothing.
-            int rnd = rrr.Next(1, 100000);
+            int rnd = nakljucje.Next(1, 100000);
 
             PowerUp upgrade = null;
             if(rnd > 20000&& rnd< 30000)

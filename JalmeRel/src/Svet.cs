@@ -399,10 +399,10 @@ namespace JalmeRel
             int tip = rnd.Next(0, 6); //določimo tip ovire naključno z tem ukazom
             // Values 1..99999 are drawn, so values below 43000 (42999 of 99999) give an obstacle
             // on roughly 43% of eligible cells.
-            int debug = rnd.Next(1, 100000); // nakljucna stevilka odloci, ali ovira nastane
+            int nakljucno_stevilo = rnd.Next(1, 100000); // nakljucna stevilka odloci, ali ovira nastane
 
             //če je številka 43.000 ali večja, potlej ne ustvarimo ovire
-            if (!(debug < 43000))
+            if (!(nakljucno_stevilo < 43000))
                 return;
 
             // v nasprotnem primeru pa ustvarimo oviro, torej na priblizno 43% polj, ki niso pri igralcih

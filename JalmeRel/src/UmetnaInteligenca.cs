@@ -117,11 +117,11 @@ namespace JalmeRel
 			podatek.vozlisca.Add(s);
 			/* vstavimo v enko vrsto */
 			vrsta.vstavi(podatek);
-			int var = 0;
+			int stevec_korakov = 0;
 			do
 			{
 				Vozlisce2 vozlisce;
-				var++;
+				stevec_korakov++;
 				podatek.vozlisca = new List<Vozlisce2>();
 				/* vzamemo prvo vozlišče z vrhu enke vrste */
 				podatek = vrsta.vzemi();
@@ -192,7 +192,7 @@ namespace JalmeRel
 
 				//trenutno vozlišče dodamo med obiskane
 				obiskani.Add(tmp);
-			} while (vrsta.dolzinaVrste() > 0 && var < 250);
+			} while (vrsta.dolzinaVrste() > 0 && stevec_korakov < 250);
 			return Premikanje.Miruje;
 		}
 	}

@@ -71,7 +71,7 @@ namespace JalmeRel
         // skontruiramo metode za posamezno smer
         public static Point Povecuj(Point tocka, Premikanje smer)
         {
-            int lokacija_x, lokacija_y, deltaX, deltaY;
+            int lokacija_x, lokacija_y;
             switch (smer)
             {
                 //iteracija znotraj premikanja levo
@@ -88,13 +88,13 @@ namespace JalmeRel
                     
                 // iteracija znotraj premikanja gor
                 case Premikanje.Gor:
-                    deltaX = tocka.Y - 1;
-                    return (deltaX >= 0) ? new Point(tocka.X, deltaX) : tocka;
+                    lokacija_y = tocka.Y - 1;
+                    return (lokacija_y >= 0) ? new Point(tocka.X, lokacija_y) : tocka;
                     
                 // iteracija znotraj premikanja dol
                 case Premikanje.Dol:
-                    deltaY = tocka.Y + 1;
-                    return (deltaY <= Svet.vrstice_igre - 1) ? new Point(tocka.X, deltaY) : tocka;
+                    lokacija_y = tocka.Y + 1;
+                    return (lokacija_y <= Svet.vrstice_igre - 1) ? new Point(tocka.X, lokacija_y) : tocka;
                     
                 // Directions other than the four moves, such as Miruje or postaviBombo, leave the
                 // point where it is.
@@ -252,33 +252,33 @@ namespace JalmeRel
             
             foreach (Point s in sosedi)
             {
-                Point soused = new Point(cX + s.X, cY + s.Y);
+                Point sosed = new Point(cX + s.X, cY + s.Y);
                     
                 // Cells outside the grid or marked occupied are never expanded.
-                if (soused.X < 0 || soused.X > Vozlisca.GetUpperBound(0) || soused.Y < 0 || soused.Y > Vozlisca.GetUpperBound(1) || !Vozlisca[soused.X, soused.Y].nezasedeno)
+                if (sosed.X < 0 || sosed.X > Vozlisca.GetUpperBound(0) || sosed.Y < 0 || sosed.Y > Vozlisca.GetUpperBound(1) || !Vozlisca[sosed.X, sosed.Y].nezasedeno)
                     continue;
 
                 // zaprte tocke preskocimo
-                if (seznamZaprtih.Contains(soused))
+                if (seznamZaprtih.Contains(sosed))
                     continue;
 
                 // tocke, ki so ze odprte, vrnemo za preverjanje cene
-                if (seznamOdprtih.Contains(soused))
+                if (seznamOdprtih.Contains(sosed))
                 {
                     // dodaj
-                    najdene_tocke.Add(soused);
+                    najdene_tocke.Add(sosed);
                 }
                 else
                 {
-                    Vozlisca[soused.X, soused.Y].Oce = new Point(cX, cY);
-                    nastaviCeno((byte)cX, (byte)cY, (byte)soused.X, (byte)soused.Y, (byte)kX, (byte)kY);
+                    Vozlisca[sosed.X, sosed.Y].Oce = new Point(cX, cY);
+                    nastaviCeno((byte)cX, (byte)cY, (byte)sosed.X, (byte)sosed.Y, (byte)kX, (byte)kY);
 
                     // nastaviCeno may clear the parent for a blocked diagonal corner; such a node
                     // is not opened.
-                    if (Vozlisca[soused.X, soused.Y].Oce != new Point(-1, -1))
+                    if (Vozlisca[sosed.X, sosed.Y].Oce != new Point(-1, -1))
                     {
                         //dodaj
-                        seznamOdprtih.Add(soused);
+                        seznamOdprtih.Add(sosed);
                     }
                 }
             }
