@@ -106,12 +106,11 @@ namespace JalmeRel
         protected override void Initialize()
         {
             SpriteFont pisava = Content.Load<SpriteFont>("Pisave//crke");
-            SpriteFont pisava1 = Content.Load<SpriteFont>("Pisave//crke");
 	        pisava_sporocila =  Content.Load<SpriteFont>("Pisave//ElementiMenija");
             
             // Meni needs its fonts before LoadContent runs, so it is created here, before
             // base.Initialize.
-            meni = new Meni(pisava, pisava1);
+            meni = new Meni(pisava, pisava);
             
             base.Initialize();
         }
@@ -418,7 +417,7 @@ namespace JalmeRel
                 // are name, bomb count, bomb power, lives, speed, super bomb and kick.
                 for (int i = 0; i < Svet.vsi_igralci.Count; i++)
                 {
-                    spriteBatch.DrawString(svet.font, Svet.vsi_igralci[i].Ime.ToString(), new Vector2(844, ( i * 24 + 258 )), Color.White);
+                    spriteBatch.DrawString(svet.font, Svet.vsi_igralci[i].Ime, new Vector2(844, ( i * 24 + 258 )), Color.White);
                     spriteBatch.DrawString(svet.font, Svet.vsi_igralci[i].najvec_bomb.ToString(), new Vector2(905, (i * 24 + 258)), Color.White);
                     spriteBatch.DrawString(svet.font, Svet.vsi_igralci[i].moc_bombe.ToString(), new Vector2(925, (i * 24 + 258)), Color.White);
                     spriteBatch.DrawString(svet.font, Svet.vsi_igralci[i].stevilo_zivljenj.ToString(), new Vector2(945, (i * 24 + 258)), Color.White);

@@ -674,7 +674,7 @@ namespace JalmeRel
 				if (stevilo_zivljenj > 0)
 				{
 					Svet.vsi_igralci[Index].inicializirajIgralca(Index); // ob smrti ponovno nastavi igralca
-					info += ("\nNov" + this.Ime.ToString());
+					info += ("\nNov" + this.Ime);
 				}
 				else
 				{
@@ -721,7 +721,7 @@ namespace JalmeRel
 			// under the coloured sprite.
 			sprite_batch.Draw(spriteSheet, new Vector2(narisiPravokotnikIgralca.X + 15, narisiPravokotnikIgralca.Y),
 				new Rectangle((int)animacija.trenutna_slicica.X, (int)animacija.trenutna_slicica.Y, (int)animacija.velikost_okvirja.X,
-				(int)animacija.velikost_okvirja.Y), new Color(0,0,0,70), povecaj_hitrost_igralca,new Vector2(0,0),0.9f,SpriteEffects.None, 0.5f);
+				(int)animacija.velikost_okvirja.Y), new Color(0,0,0,70), 0.2f,new Vector2(0,0),0.9f,SpriteEffects.None, 0.5f);
 			sprite_batch.Draw(spriteSheet, narisiPravokotnikIgralca,
 				new Rectangle((int)animacija.trenutna_slicica.X, (int)animacija.trenutna_slicica.Y, (int)animacija.velikost_okvirja.X,
 				(int)animacija.velikost_okvirja.Y), Svet.barve_igralcev[Index]);

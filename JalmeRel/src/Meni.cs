@@ -39,16 +39,13 @@ namespace JalmeRel
 		public Meni(SpriteFont pisava_elementov, SpriteFont pisava_naslova)
 		{
 			//nastavitev default barve ko element ni izbran v meniju
-			Color neizbrano = Color.LightGray;
+			neizbrano = Color.LightGray;
 
 			//nastavitev default barve ko je element izbran v meniju
-			Color izbrano = Color.LightPink;
+			izbrano = Color.LightPink;
 
 			pisava_elementov_menija = pisava_elementov;
 			pisava_naslova_menija = pisava_naslova;
-
-			this.neizbrano = neizbrano;
-			this.izbrano = izbrano;
 
 			glavniMeni();
 
@@ -415,15 +412,15 @@ namespace JalmeRel
 					Vector2 tempPozicija = new Vector2(pozicija[cc].X, pozicija[cc].Y);
 					// Shifts the text up and left by half of 22 times its scale, e.g. 14.3 pixels
 					// at scale 1.3.
-					tempPozicija.X -= (float)((double)(22 * (double)velikost[cc]) / 2);
-					tempPozicija.Y -= (float)((double)(22 * (double)velikost[cc]) / 2);
+					tempPozicija.X -= (float)(22 * velikost[cc] / 2);
+					tempPozicija.Y -= (float)(22 * velikost[cc] / 2);
 					spriteBatch.DrawString(pisava_elementov_menija, elementi_menija[cc], tempPozicija, izbrano, 0.0f, new Vector2(0, 0), (float)velikost[cc], SpriteEffects.None, 0);
 				}
 				else
 				{
 					Vector2 tempPozicija = new Vector2(pozicija[cc].X, pozicija[cc].Y);
-					tempPozicija.X -= (float)((double)(22 * (double)velikost[cc]) / 2);
-					tempPozicija.Y -= (float)((double)(22 * (double)velikost[cc]) / 2);
+					tempPozicija.X -= (float)(22 * velikost[cc] / 2);
+					tempPozicija.Y -= (float)(22 * velikost[cc] / 2);
 					spriteBatch.DrawString(pisava_elementov_menija, elementi_menija[cc], tempPozicija, neizbrano, 0.0f, new Vector2(0, 0), (float)velikost[cc], SpriteEffects.None, 0);
 				}
 			}

@@ -19,7 +19,7 @@ namespace JalmeRel
         /// The power-up is rolled once at construction, so what a block hides is fixed from map
         /// creation.
         /// </summary>
-        public Ovira(Point pozicija_polja, Igralec lastnik,int tip_ovire) : base(pozicija_polja, lastnik,(animiranSprite)Animacija.animiranaOvira(0,0,Vector2.Zero,tip_ovire), 0.3f)
+        public Ovira(Point pozicija_polja, Igralec lastnik,int tip_ovire) : base(pozicija_polja, lastnik,Animacija.animiranaOvira(0,0,Vector2.Zero,tip_ovire), 0.3f)
         {
             this.powerUp = ustvariPowerUp(pozicija_polja, lastnik);
         }

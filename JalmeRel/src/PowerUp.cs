@@ -10,7 +10,7 @@ namespace JalmeRel
         /// The sprite type and animation both come from tip, so one class covers every kind of
         /// pickup.
         /// </summary>
-        public PowerUp(Point pozicija_polja, TipSprita tip, Igralec lastnik) : base(pozicija_polja, lastnik,(animiranSprite)Animacija.PowerUpAnimacija(tip))
+        public PowerUp(Point pozicija_polja, TipSprita tip, Igralec lastnik) : base(pozicija_polja, lastnik,Animacija.PowerUpAnimacija(tip))
         {
             this.tip_darila = tip;
         }

@@ -75,9 +75,8 @@ namespace JalmeRel
             // hitrost_animacije (0.5 s by default).
             if (slika_za_animacijo.preteceno > hitrost_animacije)
                 slika_za_animacijo.animirajDalje();
-            Vector2 nova_slicica_mapa = slika_za_animacijo.trenutna_slicica;
             Rectangle nova_slicica = new Rectangle
-            ((int)nova_slicica_mapa.X, (int)slika_za_animacijo.trenutna_slicica.Y, (int)slika_za_animacijo.velikost_okvirja.X, (int)slika_za_animacijo.velikost_okvirja.Y);
+            ((int)slika_za_animacijo.trenutna_slicica.X, (int)slika_za_animacijo.trenutna_slicica.Y, (int)slika_za_animacijo.velikost_okvirja.X, (int)slika_za_animacijo.velikost_okvirja.Y);
 
             float f = (float)casIgre.ElapsedGameTime.TotalSeconds;
             if (trenutna_prosojnost < 255)
@@ -101,16 +100,16 @@ namespace JalmeRel
             // other branch: a dark offset shadow, then the full frame.
             if (trenutna_velikost < 100 && (this is Bomba) == false)
             {
-                sprite_batch.Draw(sprite, new Vector2(pravok_elementa.X + 40, pravok_elementa.Y + 40), new Rectangle?(nova_slicica), pojemanjeBarve(Color.White, trenutna_prosojnost), 0, new Vector2(40,40), trenutna_velikost, SpriteEffects.None, 0);
+                sprite_batch.Draw(sprite, new Vector2(pravok_elementa.X + 40, pravok_elementa.Y + 40), nova_slicica, pojemanjeBarve(Color.White, trenutna_prosojnost), 0, new Vector2(40,40), trenutna_velikost, SpriteEffects.None, 0);
             }
             else
             {
                 //ZAMIK BARVE
-                sprite_batch.Draw(sprite, new Vector2(pravok_elementa.X + 4, pravok_elementa.Y - 3), new Rectangle?(nova_slicica), new Color((byte)0,(byte)0,(byte)0,(byte)70), 0.01f, new Vector2(0, 0), 0.8f, SpriteEffects.None, .5f);
+                sprite_batch.Draw(sprite, new Vector2(pravok_elementa.X + 4, pravok_elementa.Y - 3), nova_slicica, new Color(0,0,0,70), 0.01f, new Vector2(0, 0), 0.8f, SpriteEffects.None, .5f);
 
                 //ZAMIK BARVE
 
-                sprite_batch.Draw(sprite, pravok_elementa, new Rectangle?(nova_slicica), Color.White);
+                sprite_batch.Draw(sprite, pravok_elementa, nova_slicica, Color.White);
             }
             
         }

@@ -59,9 +59,9 @@ namespace JalmeRel
             lokacija_x = poz.X + deltaX;
             // The result is clamped to the field, so a move past the edge stays on the last column
             // or row rather than failing.
-            lokacija_x = (int)MathHelper.Clamp(lokacija_x, 0, Svet.stolpci_igre - 1);
+            lokacija_x = MathHelper.Clamp(lokacija_x, 0, Svet.stolpci_igre - 1);
             lokacija_y = Pozicija.Y + deltaY;
-            lokacija_y = (int)MathHelper.Clamp(lokacija_y, 0, Svet.vrstice_igre - 1);
+            lokacija_y = MathHelper.Clamp(lokacija_y, 0, Svet.vrstice_igre - 1);
 
             // The player flag is carried over, so the new field also skips the rectangle when the
             // original did.
