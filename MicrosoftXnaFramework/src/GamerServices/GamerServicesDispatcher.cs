@@ -28,11 +28,11 @@ public static class Guide
 
 	public static IAsyncResult BeginShowStorageDeviceSelector(PlayerIndex player, AsyncCallback callback, object state)
 	{
-		var device = new DoneResult(state);
+		var result = new DoneResult(state);
 		// The callback runs before the result is returned, so code in it cannot rely on the caller
 		// having stored that result yet.
-		callback?.Invoke(device);
-		return device;
+		callback?.Invoke(result);
+		return result;
 	}
 
 	public static IAsyncResult BeginShowStorageDeviceSelector(AsyncCallback callback, object state) => BeginShowStorageDeviceSelector(PlayerIndex.One, callback, state);

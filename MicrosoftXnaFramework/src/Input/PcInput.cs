@@ -211,8 +211,8 @@ public static class PcInput
         float kb = 0;
         // Keys and d-pad add up. Left and right together give 0, which counts as nothing held and
         // resets the ramp. Two sources on one side give -2 or 2, which is clamped to full.
-        if (KeyHeld((int)Scancode.Left) || KeyHeld((int)Scancode.A)) kb -= 1;
-        if (KeyHeld((int)Scancode.Right) || KeyHeld((int)Scancode.D)) kb += 1;
+        if (KeyHeld(SDL_Scancode.Left) || KeyHeld(SDL_Scancode.A)) kb -= 1;
+        if (KeyHeld(SDL_Scancode.Right) || KeyHeld(SDL_Scancode.D)) kb += 1;
         if (Btn(Sdl.Button.DPadLeft)) kb -= 1;
         if (Btn(Sdl.Button.DPadRight)) kb += 1;
         if (kb != 0)
@@ -241,7 +241,7 @@ public static class PcInput
         var list = new List<TouchLocation>();
         MenuPointer(list, inRace);
         // In a race, a held Escape key counts as Start.
-        bool start = Btn(Sdl.Button.Start) || (inRace && KeyHeld((int)Scancode.Escape));
+        bool start = Btn(Sdl.Button.Start) || (inRace && KeyHeld(SDL_Scancode.Escape));
         // A rising edge of Start, or a queued Escape, while paused gives a four-frame tap at
         // ResumePoint.
         if (Pc.CurrentState == "StatePause" && ((start && !_startWas) || _escQueued)) _resumeHold = 4; // Esc/Start resumes the game
@@ -256,7 +256,7 @@ public static class PcInput
         // Stored after both edge checks, so each check compares against the previous frame.
         _startWas = start;
         // Edge-triggered like Start, so a held B or Backspace fires only once.
-        bool bk = !inRace && (Btn(Sdl.Button.B) || KeyHeld((int)Scancode.Backspace));
+        bool bk = !inRace && (Btn(Sdl.Button.B) || KeyHeld(SDL_Scancode.Backspace));
         if (bk && !_backWas) _backHold = 4;
         Zone(list, IdBackTap, BackPoint, _backHold > 0);
         if (_backHold > 0) _backHold--;
@@ -266,11 +266,11 @@ public static class PcInput
         bool padAccel = inRace && Btn(Sdl.Button.A);
         // An analog trigger and digital keys combine by maximum. The gas and brake zones press
         // only above 0.3.
-        float gas = MathF.Max(Axis(Sdl.Axis.TriggerRight), (KeyHeld((int)Scancode.Up) || KeyHeld((int)Scancode.W) || padAccel) ? 1f : 0f);
-        float brake = MathF.Max(Axis(Sdl.Axis.TriggerLeft), (KeyHeld((int)Scancode.Down) || KeyHeld((int)Scancode.S) || Btn(Sdl.Button.X)) ? 1f : 0f);
+        float gas = MathF.Max(Axis(Sdl.Axis.TriggerRight), (KeyHeld(SDL_Scancode.Up) || KeyHeld(SDL_Scancode.W) || padAccel) ? 1f : 0f);
+        float brake = MathF.Max(Axis(Sdl.Axis.TriggerLeft), (KeyHeld(SDL_Scancode.Down) || KeyHeld(SDL_Scancode.S) || Btn(Sdl.Button.X)) ? 1f : 0f);
         // B is both e-brake and back, but the back tap is computed only outside a race and the
         // e-brake zone presses only inside one.
-        bool eb = KeyHeld((int)Scancode.Space) || Btn(Sdl.Button.B) || Btn(Sdl.Button.RightShoulder);
+        bool eb = KeyHeld(SDL_Scancode.Space) || Btn(Sdl.Button.B) || Btn(Sdl.Button.RightShoulder);
 
         Zone(list, IdGas, GasPoint, inRace && gas > 0.3f);
         Zone(list, IdBrake, BrakePoint, inRace && brake > 0.3f);
@@ -326,14 +326,14 @@ public static class PcInput
         if (!inRace)
         {
             // Arrow keys move the pointer only outside a race, since in a race they steer.
-            if (KeyHeld((int)Scancode.Left)) nx = -0.6f;
-            if (KeyHeld((int)Scancode.Right)) nx = 0.6f;
-            if (KeyHeld((int)Scancode.Up)) ny = -0.6f;
-            if (KeyHeld((int)Scancode.Down)) ny = 0.6f;
+            if (KeyHeld(SDL_Scancode.Left)) nx = -0.6f;
+            if (KeyHeld(SDL_Scancode.Right)) nx = 0.6f;
+            if (KeyHeld(SDL_Scancode.Up)) ny = -0.6f;
+            if (KeyHeld(SDL_Scancode.Down)) ny = 0.6f;
         }
         // Return counts when it is held, or for three frames after a key-down event, so a quick
         // tap is not missed.
-        bool enter = (KeyHeld((int)Scancode.Return) || _enterHold > 0) && !KeyHeld((int)Scancode.LeftAlt) && !KeyHeld((int)Scancode.RightAlt); // Alt+Return toggles fullscreen
+        bool enter = (KeyHeld(SDL_Scancode.Return) || _enterHold > 0) && !KeyHeld(SDL_Scancode.LeftAlt) && !KeyHeld(SDL_Scancode.RightAlt); // Alt+Return toggles fullscreen
         if (_enterHold > 0) _enterHold--;
         bool sel = Btn(Sdl.Button.A) || (!inRace && enter);
         // In a race, the pointer is hidden and any pointer touch still down is released before
@@ -422,14 +422,14 @@ public static class PcInput
         {
             // SDL scancodes 4 to 29 are the letters A to Z, and XNA's Keys A to Z are consecutive,
             // so one offset covers all 26 letters. Only the keys listed here are ever reported.
-            for (int i = 0; i < 26; i++) if (k[4 + i] != 0) l.Add((Keys)(Keys.A + i));
-            if (k[(int)Scancode.Escape] != 0) l.Add(Keys.Escape);
-            if (k[(int)Scancode.Return] != 0) l.Add(Keys.Enter);
-            if (k[(int)Scancode.Space] != 0) l.Add(Keys.Space);
-            if (k[(int)Scancode.Left] != 0) l.Add(Keys.Left);
-            if (k[(int)Scancode.Right] != 0) l.Add(Keys.Right);
-            if (k[(int)Scancode.Up] != 0) l.Add(Keys.Up);
-            if (k[(int)Scancode.Down] != 0) l.Add(Keys.Down);
+            for (int i = 0; i < 26; i++) if (k[4 + i] != 0) l.Add(Keys.A + i);
+            if (k[SDL_Scancode.Escape] != 0) l.Add(Keys.Escape);
+            if (k[SDL_Scancode.Return] != 0) l.Add(Keys.Enter);
+            if (k[SDL_Scancode.Space] != 0) l.Add(Keys.Space);
+            if (k[SDL_Scancode.Left] != 0) l.Add(Keys.Left);
+            if (k[SDL_Scancode.Right] != 0) l.Add(Keys.Right);
+            if (k[SDL_Scancode.Up] != 0) l.Add(Keys.Up);
+            if (k[SDL_Scancode.Down] != 0) l.Add(Keys.Down);
         }
         return new KeyboardState(l.ToArray());
     }

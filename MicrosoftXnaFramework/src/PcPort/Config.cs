@@ -57,11 +57,11 @@ public sealed class Config
         var c = new Config();
         // The local parsers read through Get and use the invariant culture, so steer_deadzone=0.2
         // parses under any system locale, while 0,2 fails and keeps the default.
-        int    I(string h, int i) => int.TryParse(c.Get(h), NumberStyles.Integer, CultureInfo.InvariantCulture, out var v) ? v : i;
-        float  F(string m, float n) => float.TryParse(c.Get(m), NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : n;
+        int    I(string k, int d) => int.TryParse(c.Get(k), NumberStyles.Integer, CultureInfo.InvariantCulture, out var v) ? v : d;
+        float  F(string k, float d) => float.TryParse(c.Get(k), NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : d;
         // A present value counts as true only for 1, true or yes in any case. Anything else, such
         // as on, reads as false, while a missing key keeps the default.
-        bool   B(string p, bool q)  => c.Get(p) is { } v ? (v == "1" || v.Equals("true", StringComparison.OrdinalIgnoreCase) || v.Equals("yes", StringComparison.OrdinalIgnoreCase)) : q;
+        bool   B(string k, bool d)  => c.Get(k) is { } v ? (v == "1" || v.Equals("true", StringComparison.OrdinalIgnoreCase) || v.Equals("yes", StringComparison.OrdinalIgnoreCase)) : d;
 
         if (!File.Exists(path))
         {

@@ -205,7 +205,7 @@ public static class Sdl
                          LCTRL = 224, LSHIFT = 225, LALT = 226, RCTRL = 228, RSHIFT = 229, RALT = 230;
     }
     /// <summary>
-    /// The scancodes input code names, taken from Sc; SDL_Scancode is the same set under SDL's own name.
+    /// The scancodes input code names, taken from Sc, under SDL's own name.
     /// </summary>
     public class SDL_Scancode
     {
@@ -213,7 +213,6 @@ public static class Sdl
                          Backspace = Sc.BACKSPACE, Space = Sc.SPACE, Right = Sc.RIGHT, Left = Sc.LEFT, Down = Sc.DOWN,
                          Up = Sc.UP, LeftAlt = Sc.LALT, RightAlt = Sc.RALT;
     }
-    public sealed class Scancode : SDL_Scancode { }
     /// <summary>
     /// The event type numbers above under SDL's own names.
     /// </summary>
