@@ -16,8 +16,8 @@ namespace JalmeRel
     public class Igra1 : Microsoft.Xna.Framework.Game
     {
         /// <summary>
-        /// Sets 1024x768 because Draw centres the zooming menu background on the hard-coded point
-        /// (512, 384).
+        /// Sets Svet.sirina x Svet.visina (1024x768) because Draw centres the zooming menu background
+        /// on half of that size.
         /// </summary>
         GraphicsDeviceManager graphics;
         SpriteBatch spriteBatch;
@@ -90,8 +90,8 @@ namespace JalmeRel
         {
             graphics = new GraphicsDeviceManager(this);
             Content.RootDirectory = "Content";
-            graphics.PreferredBackBufferWidth = 1024;
-            graphics.PreferredBackBufferHeight = 768;
+            graphics.PreferredBackBufferWidth = Svet.sirina;
+            graphics.PreferredBackBufferHeight = Svet.visina;
             IsFixedTimeStep = true;
             gameState = GameState.Meni;
             odprt_meni = "mainMenu";
@@ -359,7 +359,7 @@ namespace JalmeRel
                 // after that it is stretched to fill the viewport.
                 if (trenutna_velikost < 1)
                 {
-                    spriteBatch.Draw(meni_ozadje, new Vector2(1024 / 2, 768 / 2), null, pojemanjeBarve(Color.White, trenutna_prosojnost), 0, new Vector2(1024 / 2, 768 / 2), trenutna_velikost, SpriteEffects.None, 0);
+                    spriteBatch.Draw(meni_ozadje, new Vector2(Svet.sirina / 2, Svet.visina / 2), null, pojemanjeBarve(Color.White, trenutna_prosojnost), 0, new Vector2(Svet.sirina / 2, Svet.visina / 2), trenutna_velikost, SpriteEffects.None, 0);
                 }
                 else
                 {

@@ -135,7 +135,7 @@ namespace JalmeRel
 				// The drawn rectangle is twice as tall as the hit box and starts 48 pixels above
 				// the centre, so the sprite stands on the tile while collisions use only its lower
 				// 32 pixels.
-				return new Rectangle((int)sredisce_igralca.X - 16, (int)sredisce_igralca.Y - 48,dolzina_igralca,visina_igralca);
+				return new Rectangle((int)sredisce_igralca.X - Svet.XOdmikPravokotnikaIgralca, (int)sredisce_igralca.Y - Svet.YOdmikPravokotnikaIgralca,dolzina_igralca,visina_igralca);
 			}
 		}
 
@@ -145,7 +145,7 @@ namespace JalmeRel
 			{
 				// Hit box of 33 by 32 pixels centred on sredisce_igralca; this is the one used for
 				// collisions.
-				return new Rectangle((int)sredisce_igralca.X - 16, (int)sredisce_igralca.Y - 16, dolzina_igralca, 32);
+				return new Rectangle((int)sredisce_igralca.X - Svet.XOdmikPravokotnikaIgralca, (int)sredisce_igralca.Y - 16, dolzina_igralca, 32);
 			}
 		}
 		#endregion
@@ -169,8 +169,8 @@ namespace JalmeRel
 			Index = index;
 			igralec_mrtev = false;
 			trenutna_destinacija = new Collection<Premikanje>();
-			moc_bombe = 2;
-			najvec_bomb = 2;
+			moc_bombe = Bomba.privzeta_moc_bombe;
+			najvec_bomb = Bomba.privzeto_stevilo_bomb;
 			sredisce_igralca = Svet.pozicije_igralcev[Index];
 			trenutne_bombe = 0;
 			hitrost_igralca = privzeta_hitrost_igralca;
@@ -616,14 +616,14 @@ namespace JalmeRel
 				case TipSprita.darilo_bomba:
 					// Bomb count stops at 10 and blast power at 15; a pickup past the cap is still
 					// removed from the field.
-					if(najvec_bomb < 10)
+					if(najvec_bomb < Bomba.najvec_bomb)
 					{
 						najvec_bomb += 1;
 						Igra1.svet.info += ("\n" + this.Ime + " has more bombs");
 					}
 					break;
 				case TipSprita.darilo_ogenj:
-					if(moc_bombe < 15)
+					if(moc_bombe < Bomba.najvecja_moc_bombe)
 					{
 						moc_bombe += 1;
 						Igra1.svet.info += ("\n" + this.Ime + " has more powerful bomb");
